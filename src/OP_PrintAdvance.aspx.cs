@@ -15,6 +15,34 @@ using System.Data.SqlClient;
 
 public partial class OP_PrintAdvance : System.Web.UI.Page
 {
+    // The number of fraction digits of every amount, from appSettings DecimalCount.
+    private string decimalCount;
+
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        decimalCount = System.Configuration.ConfigurationManager.AppSettings["DecimalCount"];
+        if (!IsPostBack)
+        {
+            // A missing key is passed as "". In RP mode each ptno's record is appended to the page.
+            if (Request.QueryString["opcslno"] != null)
+            {
+                hfopcslno.Value = Request.QueryString["opcslno"];
+                PrintConsolidatedBill(hfopcslno.Value);
+            }
+            else if (Request.QueryString["fdate"] != null)
+            {
+                Labbill_Details(Request.QueryString["ptno"] ?? "", Request.QueryString["fdate"], Request.QueryString["tdate"] ?? "", Request.QueryString["billMode"] ?? "", Request.QueryString["billCategory"] ?? "");
+            }
+            else if (Request.QueryString["ptno"] != null)
+            {
+                foreach (string ptno in Request.QueryString["ptno"].Split(','))
+                {
+                    PrintPatientRecord(ptno, Request.QueryString["rpcslno"] ?? "", Request.QueryString["vscslno"] ?? "");
+                }
+            }
+        }
+    }
+
     private void PrintConsolidatedBill(string opcslno)
     {
 
@@ -252,7 +280,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
 
                 string Patientpay = "";
 
-                // A zero total is shown as "NIL" instead of being passed to GetInWords.
+                // A zero total is shown as "NIL" instead of being passed to NumberToWords.
                 if (Convert.ToDouble(totdue) == 0)
                 {
                     Patientpay = "NIL";
@@ -264,7 +292,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                     // fourteen, and the fraction never appears in words. IIf evaluates both
                     // branches before choosing; the zero branch cannot be taken here because zero
                     // was already handled above.
-                    Patientpay = GetInWords(Convert.ToInt64(Interaction.IIf(Convert.ToDouble(totdue) == 0, 0, totdue)));
+                    Patientpay = NumberToWords(Convert.ToInt64(Interaction.IIf(Convert.ToDouble(totdue) == 0, 0, totdue)));
                 }
                 strbItemList.AppendLine("<tr>");
                 strbItemList.AppendLine("<td colspan='5' style='width:5px;text-align:right;padding-top: .5em; padding-bottom: .5em;font-weight: bold;'>Patient Payable :</td><td style='font-weight: bold;'>" + Patientpay + "</td>");
@@ -280,7 +308,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 {
                     // The same rounding applies to the claimed amount: 99.6 is worded as one
                     // hundred.
-                    patientclaim = GetInWords(Convert.ToInt64(Interaction.IIf(Convert.ToDouble(totclaim) == 0, 0, totclaim)));
+                    patientclaim = NumberToWords(Convert.ToInt64(Interaction.IIf(Convert.ToDouble(totclaim) == 0, 0, totclaim)));
                 }
                 strbItemList.AppendLine("<td style='width:5px;text-align:left;padding-top: .5em; padding-bottom: .5em;font-weight: bold;'>  "+ patientclaim +"</td>");
                 strbItemList.AppendLine("</tr>");

@@ -191,9 +191,8 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                                 sbItem.AppendLine("<td>" + dtbl.Rows[a2]["OUC_DESC"] + "</td>");
                                 sbItem.AppendLine("<td>" + dtbl.Rows[a2]["BMD_DATE"] + "</td>");                                   
                                 // Angle brackets in the description are escaped so item text
-                                // cannot break the table markup. Each "<" is written with a
-                                // leading space.
-                                sbItem.AppendLine("<td>" + dtbl.Rows[a2]["PDC_DESC"].ToString().Replace("<", " &lt;").Replace(">", "&gt;") + "</td>");
+                                // cannot break the table markup.
+                                sbItem.AppendLine("<td>" + dtbl.Rows[a2]["PDC_DESC"].ToString().Replace("<", "&lt;").Replace(">", "&gt;") + "</td>");
                                 sbItem.AppendLine("<td>" + dtbl.Rows[a2]["qty"].ToString() + "</td>");                                
                                 // Amounts are formatted to decimalCount places with group
                                 // separators by the current culture, for example 1234.5 with 2

@@ -36,10 +36,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
             StreamReader rd = fileInfo.OpenText();
             strHTMLContent = Server.HtmlDecode(rd.ReadToEnd());
             rd.Close();
-            // The PDF switch is on only when the template carries this marker comment after its
-            // first character. A marker at position 0 returns 0, which fails the test, so the
-            // record is shown as HTML.
-            if (strHTMLContent.IndexOf("<!--PDFFORMAT=Y-->") > 0)
+            // The PDF switch is on when the template carries this marker comment anywhere, its
+            // very start included.
+            if (strHTMLContent.IndexOf("<!--PDFFORMAT=Y-->") >= 0)
                 strPDF = "Y";
             else
                 strPDF = "N";
@@ -242,9 +241,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
 
                 strHTMLContent = strHTMLContent.Replace("[PerAddress]", perAdd);
                 strHTMLContent = strHTMLContent.Replace("[PRPINCode]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PRPIN"].ToString()));
-                // This single-line address takes the fields in the order 2, 4, 3, 5, not 2 to 5.
+                // This single-line address takes the fields 2 to 5 in order, as [PerAddress] does.
                 // Empty fields still leave their " ," separators, for example "A , , C ,".
-                strHTMLContent = strHTMLContent.Replace("[Address]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PTC_PRADD2"].ToString()  + " ," +  dtPatientStudent.Rows[0]["PTC_PRADD4"].ToString() + " ," + dtPatientStudent.Rows[0]["PTC_PRADD3"].ToString() + " ," + dtPatientStudent.Rows[0]["PTC_PRADD5"].ToString() ));
+                strHTMLContent = strHTMLContent.Replace("[Address]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PTC_PRADD2"].ToString()  + " ," +  dtPatientStudent.Rows[0]["PTC_PRADD3"].ToString() + " ," + dtPatientStudent.Rows[0]["PTC_PRADD4"].ToString() + " ," + dtPatientStudent.Rows[0]["PTC_PRADD5"].ToString() ));
 
                 // Only the types C, R and O are mapped. Any other type leaves [Paymode]
                 // unreplaced.
