@@ -139,10 +139,10 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 }
 
 
-                // The stored count for this bill decides the duplicate mark. A count of 0 or 1
-                // prints as original, and only a count above 1 shows "Duplicate Bill".
+                // The stored count for this bill decides the duplicate mark. A bill not yet printed
+                // prints as original, and once printed it shows "Duplicate Bill".
                 int pc1 = obj_OPBillBLL.GetPrintCount(opcslno, "S");
-                if (pc1 > 1)
+                if (pc1 > 0)
                 {
                     html_str = html_str.Replace("[DuplicateBill]", "Duplicate Bill");
                 }
@@ -169,8 +169,8 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 DataTable distinctCategories = new DataTable();
                 // The distinct (PC_CODE, PCC_DESC) pairs come from the patient rows, not from the
                 // item rows. An item whose category is absent from dtg is never printed or
-                // totalled. A code paired with two descriptions is visited twice, which prints its
-                // items twice and counts them twice.
+                // totalled. A code paired with two descriptions is visited once for each, and each
+                // visit takes only the items of its own description.
                 distinctCategories = datV.ToTable(true, "PC_CODE","PCC_DESC");
                 string strCategoryid = "";
                 DataTable dt_report = new DataTable();
@@ -188,11 +188,15 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                             string str_Sql_File = Convert.ToString(dt_report.Rows[j]["PC_CODE"]);
 
 
-                            // PC_CODE values are compared as strings, so the two result sets must
-                            // format the codes identically for items to match.
-                            if (strCategoryid == str_Sql_File)
+                            // PC_CODE and PCC_DESC values are compared as strings, so the two result
+                            // sets must format them identically for items to match.
+                            if (strCategoryid == str_Sql_File && Convert.ToString(dt_report.Rows[j]["PCC_DESC"]) == Convert.ToString(distinctCategories.Rows[i]["PCC_DESC"]))
                             {
-                                strbItemList.AppendLine("<td  colspan='6' style='width:10px;font-weight:bold;text-align:left;padding-top: .5em; padding-bottom: .5em;'>" + categoryname + "</td>");
+                                // The category heading gets a row of its own before the first item
+                                // of the category only.
+                                if (categoryname != "")
+                                    strbItemList.AppendLine("<tr><td  colspan='6' style='width:10px;font-weight:bold;text-align:left;padding-top: .5em; padding-bottom: .5em;'>" + categoryname + "</td></tr>");
+                                categoryname = "";
                                 strbItemList.AppendLine("<tr>");
 
                                 strbItemList.AppendLine("<td style='width:5px;text-align:left;padding-top: .5em; padding-bottom: .5em;'>" + Server.HtmlEncode(dt_report.Rows[j]["PDC_ALIAS"].ToString()) + " </td>");
@@ -332,9 +336,10 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            // Any failure is only logged. The print area keeps whatever it held before, and no
-            // error reaches the user.
+            // Any failure is logged and the user is alerted. The print area keeps whatever it
+            // held before.
             GenFun.AddToLogFile(("Method : " + System.Reflection.MethodBase.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl), ex, "", "");
+            GenFun.RunScript(this, "alert('The bill could not be made.');", true);
         }
     }
     protected void btPrint_ServerClick(object sender, EventArgs e)
@@ -352,10 +357,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 opcslno = hfopcslno.Value;
                 pcount = obj_OPBillBLL.GetPrintCount(opcslno, "S");
                 pcount = pcount + 1;
-                // pcount already holds the stored count plus one, and the value written adds one
-                // more. A stored count of 0 is saved as 2. The duplicate check in
-                // PrintConsolidatedBill compares against this stored value.
-                obj_OPBillBLL.UpdateBillForPrint(opcslno, Convert.ToString(pcount + 1));
+                // pcount holds the stored count plus one, so each print adds one. The duplicate
+                // check in PrintConsolidatedBill compares against this stored value.
+                obj_OPBillBLL.UpdateBillForPrint(opcslno, Convert.ToString(pcount));
             }
         }
         catch (Exception ex)

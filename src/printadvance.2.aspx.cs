@@ -175,13 +175,13 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                         sbItem.AppendLine("     <tr >");
                     sbItem.AppendLine("<td  colspan='11' style='width:10px;font-weight:bold;text-align:left;padding-top: .5em; padding-bottom: .5em;'>" + change + "</td></tr>");
                         decimal total1 = 0;
-                        // Every group rescans all bill rows and matches on PC_CODE only. The work
-                        // grows as groups times rows. If one PC_CODE appears with two TYP values,
-                        // its rows are printed under both headings.
+                        // Every group rescans all bill rows and matches on both PC_CODE and TYP,
+                        // so each row is printed under its own heading only. The work grows as
+                        // groups times rows.
                         for (int a2 = 0; a2 <= (dtbl.Rows.Count - 1); a2++)
                         {
                             counter = Convert.ToString(dtbl.Rows[a2]["PC_CODE"]);
-                            if (counterOts == counter )
+                            if (counterOts == counter && Convert.ToString(dtbl.Rows[a2]["TYP"]) == Convert.ToString(distinctValues.Rows[a1]["TYP"]))
                             {
                                 // Leading zeros are stripped for display, for example "000123"
                                 // becomes "123". A bill number made only of zeros prints as an
@@ -224,7 +224,6 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 sbItem.AppendLine("      <tr ><th colspan='11'><div style='width:100%;border: 1px solid;'></div></th></tr>");
                
                     // The grand total is the sum of every net amount added inside the group loop.
-                    // A row counted under two headings is counted twice here as well.
                     sbItem.AppendLine("<tr><th colspan='8' style='text-align:right;padding-top: .5em; padding-bottom: .5em;'>Grand Total : </th>");
                     sbItem.AppendLine("<th style='width:20px;font-weight:bold;text-align:right;padding-top: .5em; padding-bottom: .5em;'>" + Strings.FormatNumber(grandTotal, Convert.ToInt32(decimalCount)) + "</th>");
                 sbItem.AppendLine("<th colspan='2'></th>");
@@ -260,10 +259,15 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                     // failures within the same second, or twelve hours apart, can map to the same
                     // name.
                     tempFileName = Server.MapPath("../Errorlog/") + "Labbill_Details_" + DateTime.Now.ToString("ddMMyyyyhhmmss") + ".html";
-                    // A new file is created only when none exists under that name.
+                    // A new file is created when none exists under that name; else the dump is
+                    // appended to it.
                     if (!File.Exists(tempFileName))
                     {
                         fs = File.Create(tempFileName);
+                    }
+                    else
+                    {
+                        fs = new FileStream(tempFileName, FileMode.Append);
                     }
                     StreamWriter sw = new StreamWriter(fs);
                     sw.Write(HtmlString);
@@ -271,7 +275,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                     fs.Dispose();
                 }
                 // This exception is thrown inside the try block, so the catch below logs it and
-                // the caller never sees it.
+                // alerts the user; the caller never sees it.
                 throw new System.Exception(objPDF.ErrorString);
             }
         }
@@ -281,6 +285,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
             // Only the message and source are logged, not the stack trace, so the failing line has
             // to be inferred from the message.
             objGenFun.AddToLogFile("Labbill_Details ; Method Name : " + MethodBase.GetCurrentMethod().Name + ", Exception Name: " + ex1.Message + " Exception Source : " + ex1.Source, null, "", "");
+            objGenFun.RunScript(this, "alert('The counter bill could not be made.');", true);
         }
     }
 }

@@ -323,11 +323,12 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
         }
         catch (Exception ex)
         {
-            // Every failure is caught and logged with the request URL. The page then renders
-            // whatever was built so far, possibly nothing.
+            // Every failure is caught, logged with the request URL and alerted to the user. The
+            // page then renders whatever was built so far, possibly nothing.
             ProjectData.SetProjectError(ex);
             Exception ex2 = ex;
             objGenFun.AddToLogFile("Method : " + MethodBase.GetCurrentMethod().Name + " , Exception: " + ex2.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex2, "", "");
+            objGenFun.RunScript(this, "alert('The patient record could not be made.');", true);
             ProjectData.ClearProjectError();
         }
     }
@@ -364,9 +365,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
         var NInt = new int[5];
         int Upper = 0;
 
-        // A whole part of zero returns "Zero" with no currency and no fraction. So 0.75 gives
-        // "Zero".
-        if ((IntE == 0))
+        // Only an amount of zero returns "Zero". An amount under one with a fraction, such as
+        // 0.75, goes on and spells the coins with the currency.
+        if ((IntE == 0 && Fraction == 0))
         {
             functionReturnValue = "Zero";
         }
@@ -405,8 +406,6 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     strAmount.Append(Ones[NInt[Place]] + "Hundred ");
                 }
-                // The size word (Thousand, Lakh, Crore) is only added when the group has a
-                // non-zero tens or ones part.
                 if ((MyDig > 0 | NoOfHundreds > 0))
                 {
                     // Writes " and " after "Hundred " when tens or ones follow, which leaves a
@@ -428,10 +427,12 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                         // Tens runs from 2 to 9, so NoOfHundreds - 2 indexes Twenty to Ninety.
                         strAmount.Append(Tens[NoOfHundreds - 2] + Ones[MyDig]);
                     }
-                    if ((Place != 0))
-                    {
-                        strAmount.Append(Sizes[Place - 1]);
-                    }
+                }
+                // The size word (Thousand, Lakh, Crore) follows every non-zero group, hundreds
+                // alone included, so one hundred crore ends in "Crore ".
+                if ((Place != 0))
+                {
+                    strAmount.Append(Sizes[Place - 1]);
                 }
             }
             if ((decimal.Compare(Fraction, 0) > 0))

@@ -20,7 +20,8 @@ public class ConsolidatedBillTests
                 ('T2B1', 'CON', 'Consultation', 'C1', 'Cardiology consult', 1, 400, 0, 40, 0, 400, 360, 40, 'Y'),
                 ('T2B1', 'LAB', 'Laboratory', 'L1', 'ECG', 1, 300, 50, 0, 25, 250, 225, 25, 'Y'),
                 ('T2B1', 'LAB', 'Laboratory', 'L2', 'Lipid panel', 1, 100, 0, 0, 0, 100, 0, 100, 'N'),
-                ('T2B2', 'LAB', 'Laboratory', 'L3', 'Sugar', 1, 70, 0, 0, 0, 70, 0, 70, 'Y');");
+                ('T2B2', 'LAB', 'Laboratory', 'L3', 'Sugar', 1, 70, 0, 0, 0, 70, 0, 70, 'Y'),
+                ('T2B2', 'LAB', 'Lab Profiles', 'L4', 'Thyroid', 1, 30, 0, 0, 0, 30, 0, 30, 'Y');");
     }
 
     /// <summary>The cells that follow each row labelled so.</summary>
@@ -50,7 +51,8 @@ public class ConsolidatedBillTests
     public void WithoutCustomerEveryLineIsNoninsuredAndAZeroClaimIsNil()
     {
         string html = Site.Get("?opcslno=T2B2");
-        Assert.Equal(new[] { "70.00" }, Cells(html, "Noninsured Amount"));
+        // One category code under two descriptions: each line is counted once.
+        Assert.Equal(new[] { "100.00" }, Cells(html, "Noninsured Amount"));
         Assert.Equal(new[] { "NIL" }, Cells(html, "Claimed Amount"));
     }
 
@@ -60,7 +62,7 @@ public class ConsolidatedBillTests
         string html = Site.Get("?opcslno=T2B2");
         Assert.DoesNotContain("Duplicate Bill", html);
         Assert.Contains("Sugar", Site.PrintArea(Site.Click("?opcslno=T2B2", html)));
-        Assert.Equal(2, Site.Sql("select print_count from op_bill where op_cslno = 'T2B2'"));
+        Assert.Equal(1, Site.Sql("select print_count from op_bill where op_cslno = 'T2B2'"));
         Assert.Contains("Duplicate Bill", Site.Get("?opcslno=T2B2"));
     }
 
