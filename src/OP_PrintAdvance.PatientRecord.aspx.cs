@@ -21,8 +21,6 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
         Datamate.Mediware.CAS.Domain.RegistrationBLL objBll = new Datamate.Mediware.CAS.Domain.RegistrationBLL();
         Datamate.Mediware.CAS.Domain.PatientBLL objPatient = new Datamate.Mediware.CAS.Domain.PatientBLL();
         StringBuilder strPatientDetails = new StringBuilder();
-        double dblControlid = 0;
-        int iCountLabels = 0;
         string strPDF = "";
         strPatientDetails.Append("");
         try
@@ -57,7 +55,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 strHTMLContent = strHTMLContent.Replace("[PATIENTID]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PT_NO"].ToString()));
                 // An empty FIRSTNAME falls back to PTC_PTNAME. Name parts are joined with three
                 // spaces, so missing middle or last names still leave the gaps.
-                if ((dtPatientStudent.Rows[0]["FIRSTNAME"].ToString() ?? "") == ("" ?? ""))
+                if (dtPatientStudent.Rows[0]["FIRSTNAME"].ToString() == "")
                     strHTMLContent = strHTMLContent.Replace("[PatientName]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PTC_TITLE"].ToString() + "   " + dtPatientStudent.Rows[0]["PTC_PTNAME"].ToString().ToUpper() + "   " + dtPatientStudent.Rows[0]["PtMiddleName"].ToString().ToUpper() + "   " + dtPatientStudent.Rows[0]["PtLastName"].ToString().ToUpper()));
                 else
                     strHTMLContent = strHTMLContent.Replace("[PatientName]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PTC_TITLE"].ToString() + "   " + dtPatientStudent.Rows[0]["FIRSTNAME"].ToString().ToUpper() + "   " + dtPatientStudent.Rows[0]["PtMiddleName"].ToString().ToUpper() + "   " + dtPatientStudent.Rows[0]["PtLastName"].ToString().ToUpper()));
@@ -66,19 +64,19 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 strHTMLContent = strHTMLContent.Replace("[Bloodgroup]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["BLGROUP"].ToString()));
                 // Only the codes M, F, T and O are mapped. Any other value, including an empty
                 // one, leaves the literal [sex] placeholder in the output.
-                if ((dtPatientStudent.Rows[0]["PTC_SEX"].ToString() ?? "") == ("M" ?? ""))
+                if (dtPatientStudent.Rows[0]["PTC_SEX"].ToString() == "M")
                 {
                     strHTMLContent = strHTMLContent.Replace("[sex]", "Male");
                 }
-                else if ((dtPatientStudent.Rows[0]["PTC_SEX"].ToString() ?? "") == ("F" ?? ""))
+                else if (dtPatientStudent.Rows[0]["PTC_SEX"].ToString() == "F")
                 {
                     strHTMLContent = strHTMLContent.Replace("[sex]", "Female");
                 }
-                else if ((dtPatientStudent.Rows[0]["PTC_SEX"].ToString() ?? "") == ("T" ?? ""))
+                else if (dtPatientStudent.Rows[0]["PTC_SEX"].ToString() == "T")
                 {
                     strHTMLContent = strHTMLContent.Replace("[sex]", "Transgender");
                 }
-                else if ((dtPatientStudent.Rows[0]["PTC_SEX"].ToString() ?? "") == ("O" ?? ""))
+                else if (dtPatientStudent.Rows[0]["PTC_SEX"].ToString() == "O")
                 {
                     strHTMLContent = strHTMLContent.Replace("[sex]", "Others");
                 }
@@ -92,7 +90,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
 
                 // Token and doctor are filled only when a visit serial is passed. Without one, the
                 // [Token] and [Doctor] placeholders stay in the template as written.
-                if ((vscslno ?? "") != ("" ?? ""))
+                if ((vscslno ?? "") != "")
                 {
                     if (!Information.IsDBNull(dtPatientStudent.Rows[0]["TOKENNO"].ToString()))
                     {
@@ -124,7 +122,6 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 strHTMLContent = strHTMLContent.Replace("[VISITTYPE]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["VISIttype"].ToString()));
                 strHTMLContent = strHTMLContent.Replace("[PTDDATE]", objGenFun.GetDateString(Conversions.ToDate(dtPatientStudent.Rows[0]["PTD_DATE"].ToString()), "dd/MM/yyy hh:mm:ss tt"));
                 strHTMLContent = strHTMLContent.Replace("[Marital]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["MARRITALSTATUS"].ToString()));
-                string romClass = Request["uae"];
                 // The PO box and emirate fields reuse the first two local address lines, so the
                 // same text can appear in both places.
                 strHTMLContent = strHTMLContent.Replace("[Pobox]", HttpUtility.HtmlEncode(dtPatientStudent.Rows[0]["PTC_LOADD1"].ToString()));
@@ -161,7 +158,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     if (locAdd.Length > 0)
                     {
-                        locAdd = Conversions.ToString(Operators.ConcatenateObject(locAdd + "<br/>", HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_LOADD2"]))));
+                        locAdd = locAdd + "<br/>" + HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_LOADD2"]));
                     }
                     else
                     {
@@ -173,7 +170,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     if (locAdd.Length > 0)
                     {
-                        locAdd = Conversions.ToString(Operators.ConcatenateObject(locAdd + "<br/>", HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_LOADD3"]))));
+                        locAdd = locAdd + "<br/>" + HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_LOADD3"]));
                     }
                     else
                     {
@@ -185,7 +182,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     if (locAdd.Length > 0)
                     {
-                        locAdd = Conversions.ToString(Operators.ConcatenateObject(locAdd + "<br/>", HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_LOADD4"]))));
+                        locAdd = locAdd + "<br/>" + HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_LOADD4"]));
                     }
                     else
                     {
@@ -207,7 +204,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     if (perAdd.Length > 0)
                     {
-                        perAdd = Conversions.ToString(Operators.ConcatenateObject(perAdd + "<br/>", HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_PRADD3"]))));
+                        perAdd = perAdd + "<br/>" + HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_PRADD3"]));
                     }
                     else
                     {
@@ -219,7 +216,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     if (perAdd.Length > 0)
                     {
-                        perAdd = Conversions.ToString(Operators.ConcatenateObject(perAdd + "<br/>", HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_PRADD4"]))));
+                        perAdd = perAdd + "<br/>" + HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_PRADD4"]));
                     }
                     else
                     {
@@ -231,7 +228,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                 {
                     if (perAdd.Length > 0)
                     {
-                        perAdd = Conversions.ToString(Operators.ConcatenateObject(perAdd + "<br/>", HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_PRADD5"]))));
+                        perAdd = perAdd + "<br/>" + HttpUtility.HtmlEncode(Conversions.ToString(dtPatientStudent.Rows[0]["PTC_PRADD5"]));
                     }
                     else
                     {
@@ -247,15 +244,15 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
 
                 // Only the types C, R and O are mapped. Any other type leaves [Paymode]
                 // unreplaced.
-                if ((dtPatientStudent.Rows[0]["PTC_TYPE"].ToString() ?? "") == ("C" ?? ""))
+                if (dtPatientStudent.Rows[0]["PTC_TYPE"].ToString() == "C")
                 {
                     strHTMLContent = strHTMLContent.Replace("[Paymode]", "Cash");
                 }
-                else if ((dtPatientStudent.Rows[0]["PTC_TYPE"].ToString() ?? "") == ("R" ?? ""))
+                else if (dtPatientStudent.Rows[0]["PTC_TYPE"].ToString() == "R")
                 {
                     strHTMLContent = strHTMLContent.Replace("[Paymode]", "Credit");
                 }
-                else if ((dtPatientStudent.Rows[0]["PTC_TYPE"].ToString() ?? "") == ("O" ?? ""))
+                else if (dtPatientStudent.Rows[0]["PTC_TYPE"].ToString() == "O")
                 {
                     strHTMLContent = strHTMLContent.Replace("[Paymode]", "OpCredit");
                 }
@@ -283,9 +280,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
 
                 // In RP mode each record is appended to the div, so several records can be printed
                 // on one page. In every other mode the div is replaced.
-                if ((strPDF ?? "") == ("N" ?? ""))
+                if (strPDF == "N")
                 {
-                    if ((Request["Mode"] ?? "") == ("RP" ?? ""))
+                    if (Request["Mode"] == "RP")
                     {
                         PrintAreaDiv.InnerHtml += strHTMLContent;
                     }
@@ -307,7 +304,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                     // The PDF bytes are written to the response before any error check. An error
                     // string is only logged, and the response is still sent.
                     Response.Write(pdfGenerator.GeneratePdfDocument(true));
-                    if ((pdfGenerator.ErrorString ?? "") != ("" ?? ""))
+                    if ((pdfGenerator.ErrorString ?? "") != "")
                     {
                         objGenFun.AddToLogFile("PrintPatientRecord ; Method Name : " + MethodBase.GetCurrentMethod().Name + ", Exception Name: " + pdfGenerator.ErrorString, null, "", "");
                         // The full filled template is logged with the error, so the log holds the
@@ -325,11 +322,8 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
         {
             // Every failure is caught, logged with the request URL and alerted to the user. The
             // page then renders whatever was built so far, possibly nothing.
-            ProjectData.SetProjectError(ex);
-            Exception ex2 = ex;
-            objGenFun.AddToLogFile("Method : " + MethodBase.GetCurrentMethod().Name + " , Exception: " + ex2.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex2, "", "");
+            objGenFun.AddToLogFile("Method : " + MethodBase.GetCurrentMethod().Name + " , Exception: " + ex.Message + " Exception Path : " + HttpContext.Current.Request.RawUrl, ex, "", "");
             objGenFun.RunScript(this, "alert('The patient record could not be made.');", true);
-            ProjectData.ClearProjectError();
         }
     }
 
@@ -351,10 +345,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
 
         
         decimal Fraction;
-        int NoOfHundreds, Place, MyDig;
+        int TensDigit, Place, OnesDigit;
         // The whole part must fit in an Int32. Beyond that, Convert.ToInt32 throws.
         int IntE = Convert.ToInt32(Math.Floor(Num));
-        int IPHolder = IntE;
         // For example, 1234.56 gives IntE 1234 and Fraction 56.00.
         Fraction = (Num - IntE) * 100;
 
@@ -367,7 +360,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
 
         // Only an amount of zero returns "Zero". An amount under one with a fraction, such as
         // 0.75, goes on and spells the coins with the currency.
-        if ((IntE == 0 && Fraction == 0))
+        if (IntE == 0 && Fraction == 0)
         {
             functionReturnValue = "Zero";
         }
@@ -376,15 +369,15 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
             // This splits the number into groups: units (3 digits), thousands (2), lakhs (2) and
             // crores (the rest). For example, 123456789 gives NInt[0]=789, NInt[1]=56, NInt[2]=34
             // and NInt[3]=12, that is 12 crore 34 lakh 56 thousand 789.
-            NInt[0] = Convert.ToInt32(Math.Floor(new decimal(IntE % 1000)));
-            NInt[1] = (int)Math.Round(Math.Floor(IntE / 1000d));
-            NInt[2] = (int)Math.Round(Math.Floor(IntE / 100000d));
-            NInt[1] = Convert.ToInt32(Math.Floor(new decimal(NInt[1] - (100 * NInt[2]))));
-            NInt[3] = (int)Math.Round(Math.Floor(IntE / 10000000d));
-            NInt[2] = Convert.ToInt32(Math.Floor(new decimal(NInt[2] - (100 * NInt[3]))));
+            NInt[0] = IntE % 1000;
+            NInt[1] = (int)Math.Floor(IntE / 1000d);
+            NInt[2] = (int)Math.Floor(IntE / 100000d);
+            NInt[1] = NInt[1] - (100 * NInt[2]);
+            NInt[3] = (int)Math.Floor(IntE / 10000000d);
+            NInt[2] = NInt[2] - (100 * NInt[3]);
             // This finds the highest non-zero group so that spelling starts there. Lower zero
             // groups are skipped by the loop.
-            for (Place = 3; Place >= 0; Place += -1)
+            for (Place = 3; Place >= 0; Place--)
             {
                 if (NInt[Place] != 0)
                 {
@@ -392,50 +385,50 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
                     break;
                 }
             }
-            for (Place = Upper; Place >= 0; Place += -1)
+            for (Place = Upper; Place >= 0; Place--)
             {
                 if (NInt[Place] == 0)
                     continue;
                 // This breaks a group into its ones digit, its tens digit and, in NInt[Place], its
-                // hundreds. For 789 that is MyDig 9, NoOfHundreds 8 and hundreds 7.
-                MyDig = Convert.ToInt32(Math.Floor(new decimal(NInt[Place] % 10)));
-                NoOfHundreds = (int)Math.Round(Math.Floor(NInt[Place] / 10d));
-                NInt[Place] = (int)Math.Round(Math.Floor(NInt[Place] / 100d));
-                NoOfHundreds = NoOfHundreds - (10 * NInt[Place]);
-                if ((NInt[Place] > 0))
+                // hundreds. For 789 that is OnesDigit 9, TensDigit 8 and hundreds 7.
+                OnesDigit = NInt[Place] % 10;
+                TensDigit = (int)Math.Floor(NInt[Place] / 10d);
+                NInt[Place] = (int)Math.Floor(NInt[Place] / 100d);
+                TensDigit = TensDigit - (10 * NInt[Place]);
+                if (NInt[Place] > 0)
                 {
                     strAmount.Append(Ones[NInt[Place]] + "Hundred ");
                 }
-                if ((MyDig > 0 | NoOfHundreds > 0))
+                if (OnesDigit > 0 || TensDigit > 0)
                 {
                     // Writes " and " after "Hundred " when tens or ones follow, which leaves a
                     // double space. For example, 105 gives "One Hundred  and Five ".
-                    if ((NInt[Place] > 0))
+                    if (NInt[Place] > 0)
                         strAmount.Append(" and ");
-                    if ((NoOfHundreds == 0))
+                    if (TensDigit == 0)
                     {
-                        strAmount.Append(Ones[MyDig]);
+                        strAmount.Append(Ones[OnesDigit]);
                     }
-                    else if ((NoOfHundreds == 1))
+                    else if (TensDigit == 1)
                     {
                         // Tens digit 1 picks from Teens by the ones digit, so 13 gives "Thirteen
                         // ".
-                        strAmount.Append(Teens[MyDig]);
+                        strAmount.Append(Teens[OnesDigit]);
                     }
                     else
                     {
-                        // Tens runs from 2 to 9, so NoOfHundreds - 2 indexes Twenty to Ninety.
-                        strAmount.Append(Tens[NoOfHundreds - 2] + Ones[MyDig]);
+                        // Tens runs from 2 to 9, so TensDigit - 2 indexes Twenty to Ninety.
+                        strAmount.Append(Tens[TensDigit - 2] + Ones[OnesDigit]);
                     }
                 }
                 // The size word (Thousand, Lakh, Crore) follows every non-zero group, hundreds
                 // alone included, so one hundred crore ends in "Crore ".
-                if ((Place != 0))
+                if (Place != 0)
                 {
                     strAmount.Append(Sizes[Place - 1]);
                 }
             }
-            if ((decimal.Compare(Fraction, 0) > 0))
+            if (Fraction > 0)
             {
                 // The fraction is spelled by recursion. Since the fraction is under 100 it has no
                 // fraction of its own, so the recursive call returns bare words and never adds the
@@ -452,7 +445,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page, System.Web.SessionSta
             // The first currency row must exist. If the table is empty, this throws whenever the
             // amount has a fraction.
             dtCurr = new Datamate.Mediware.CAS.Domain.PharmacyStoreBLL().GetCurrency();
-            if ((result.Trim().Length > 0))
+            if (result.Trim().Length > 0)
             {
                 // For example, 1234.56 gives "<CURRANCY> One Thousand Two Hundred  and Thirty Four
                 // and Fifty Six <COINNOTATION> Only".
