@@ -117,7 +117,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
             {
                 string opHeader = "", ipHeader = "", reportHeader = "", invDate = "";
                 string PrintDate = "";
-                string CitiUy = "";
+                string counterName = "";
                 string userUnitCode = "";
                
                 sbItem.Append("");
@@ -126,12 +126,12 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 if (Request["Cmodule"] == "OP" | Request["module"] == "OP")
                 {
                     opHeader = "OP SECTION";
-                    CitiUy = Convert.ToString(Session["OPCounterName"]);
+                    counterName = Convert.ToString(Session["OPCounterName"]);
                 }
                 if (Request["Cmodule"] == "IP" | Request["module"] == "IP")
                 {
                     opHeader = "IP SECTION";
-                    CitiUy = Convert.ToString(Session["IPCounterName"]);
+                    counterName = Convert.ToString(Session["IPCounterName"]);
                 }
                 // The en-US culture is used so the month name does not depend on the server
                 // locale.
@@ -281,10 +281,9 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            Exception ex1 = ex;
             // Only the message and source are logged, not the stack trace, so the failing line has
             // to be inferred from the message.
-            objGenFun.AddToLogFile("Labbill_Details ; Method Name : " + MethodBase.GetCurrentMethod().Name + ", Exception Name: " + ex1.Message + " Exception Source : " + ex1.Source, null, "", "");
+            objGenFun.AddToLogFile("Labbill_Details ; Method Name : " + MethodBase.GetCurrentMethod().Name + ", Exception Name: " + ex.Message + " Exception Source : " + ex.Source, null, "", "");
             objGenFun.RunScript(this, "alert('The counter bill could not be made.');", true);
         }
     }

@@ -185,12 +185,12 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                         for (int j = 0; j <= (dt_report.Rows.Count - 1); j++)
                         {
 
-                            string str_Sql_File = Convert.ToString(dt_report.Rows[j]["PC_CODE"]);
+                            string itemCategoryid = Convert.ToString(dt_report.Rows[j]["PC_CODE"]);
 
 
                             // PC_CODE and PCC_DESC values are compared as strings, so the two result
                             // sets must format them identically for items to match.
-                            if (strCategoryid == str_Sql_File && Convert.ToString(dt_report.Rows[j]["PCC_DESC"]) == Convert.ToString(distinctCategories.Rows[i]["PCC_DESC"]))
+                            if (strCategoryid == itemCategoryid && Convert.ToString(dt_report.Rows[j]["PCC_DESC"]) == Convert.ToString(distinctCategories.Rows[i]["PCC_DESC"]))
                             {
                                 // The category heading gets a row of its own before the first item
                                 // of the category only.
@@ -285,7 +285,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 string Patientpay = "";
 
                 // A zero total is shown as "NIL" instead of being passed to NumberToWords.
-                if (Convert.ToDouble(totdue) == 0)
+                if (totdue == 0)
                 {
                     Patientpay = "NIL";
                 }
@@ -304,7 +304,7 @@ public partial class OP_PrintAdvance : System.Web.UI.Page
                 strbItemList.AppendLine("<tr>");
                 strbItemList.AppendLine("<td colspan='5' style='width:5px;text-align:right;padding-top: .5em; padding-bottom: .5em;font-weight: bold;'>Claimed Amount :  </td>");
                 string patientclaim = "";
-                if (Convert.ToDouble(totclaim) == 0)
+                if (totclaim == 0)
                 {
                     patientclaim = "NIL";
                 }
